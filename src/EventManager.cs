@@ -8,7 +8,7 @@ public class EventManager : MeFsm
   
     // Use this for initialization
     void Start () {
-	
+        SwapState<TutorialState>();
 	}
 
     // Will trigger specific events based on how much gametime has elapsed
