@@ -22,8 +22,7 @@ public class Clock : MonoBehaviour {
         return Instance.Time;
     }
     public static TimeSpan CurrentDay() {
-        // Whole elapsed days as hours; e.g. 2 days 6 hours gives 2 hours, not 2 days.
-        return new TimeSpan((int)Instance.Time.TotalDays,0,0);
+        return new TimeSpan((int)Instance.Time.TotalDays,0,0,0);
     }
     public static void AdvanceTimeBy(TimeSpan time) {
         Instance.AdvanceTo = Instance.Time.Add(time);
