@@ -47,7 +47,7 @@ public class Enemy : MonoBehaviour {
         // Facing is resampled only once per second, so turning lags the player by up to a second.
         if (timer > 1)
         {
-            relativePoint = transform.InverseTransformPoint(Player.transform.position);
+            relativePoint = Player.transform.position - transform.position;
             timer = 0;
         }
 

@@ -98,7 +98,6 @@ namespace UnityEngine {
         public Transform FindChild(string name) { return children.FirstOrDefault(c => c.gameObject.name == name); }
         public void SetParent(Transform p) { Siblings.Remove(this); parent = p; Siblings.Add(this); }
         public void SetSiblingIndex(int index) { var s = Siblings; s.Remove(this); s.Insert(index, this); }
-        public Vector3 InverseTransformPoint(Vector3 point) { return Quaternion.Inverse(rotation) * (point - position); }
     }
 
     public struct Vector2 {
@@ -131,7 +130,6 @@ namespace UnityEngine {
             const float rad = (float)Math.PI / 180;
             return new Quaternion { q = System.Numerics.Quaternion.CreateFromYawPitchRoll(y * rad, x * rad, z * rad) };
         }
-        public static Quaternion Inverse(Quaternion r) { return new Quaternion { q = System.Numerics.Quaternion.Inverse(r.q) }; }
         public static Vector3 operator *(Quaternion r, Vector3 v) {
             var p = System.Numerics.Vector3.Transform(new System.Numerics.Vector3(v.x, v.y, v.z), r.q);
             return new Vector3(p.X, p.Y, p.Z);
