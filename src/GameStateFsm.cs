@@ -56,10 +56,13 @@ public class GameStateFsm : MeFsm
     public static void SwitchScene(string sceneToLoad)
     {
 
-        // The level loads before the state swaps, so EnterState runs while the old scene's objects
-        // may still be present.
+        // The state swaps once the level has loaded, so EnterState finds the new scene's objects.
         Application.LoadLevel(sceneToLoad);
-        SwitchState(sceneToLoad);
+    }
+
+    private void OnLevelWasLoaded(int level)
+    {
+        SwitchState(Application.loadedLevelName);
     }
 
     private class HomeState : MeFsmState<GameStateFsm>

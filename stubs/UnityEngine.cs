@@ -188,12 +188,12 @@ namespace UnityEngine {
     }
 
     public static class Application {
-        public static string loadedLevelName { get; private set; }
-        // Takes effect at once: all but the kept objects go, then the named scene is built.
+        public static string loadedLevelName { get; internal set; }
+        // The first scene loads at once, before the first frame; as in Unity, a later load completes
+        // at the start of the next frame, and until then the old scene stays.
         public static void LoadLevel(string name) {
-            foreach (var t in Engine.roots.ToList()) if (!t.gameObject.kept) Engine.Remove(t.gameObject);
-            loadedLevelName = name;
-            Engine.scenes[name]();
+            Engine.loading = name;
+            if (loadedLevelName == null) Engine.Load();
         }
         public static void Quit() { Engine.quit = true; }
     }
@@ -205,6 +205,7 @@ namespace UnityEngine {
         internal static List<Routine> routines = new List<Routine>();
         internal static Dictionary<string, Object> assets = new Dictionary<string, Object>();
         internal static bool building;
+        internal static string loading;
         static HashSet<string> pressed = new HashSet<string>();
         public static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         public static bool quit;
@@ -242,9 +243,10 @@ namespace UnityEngine {
             }
         }
 
-        /// <summary>One frame: Start once before the first Update, Update, coroutines, then the destroyed objects go.</summary>
+        /// <summary>One frame: a pending scene load, Start once before the first Update, Update, coroutines, then the destroyed objects go.</summary>
         public static void Frame(float deltaTime) {
             Time.deltaTime = deltaTime;
+            if (loading != null) Load();
             Input.down = pressed;
             pressed = new HashSet<string>();
             var behaviours = Live().SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
@@ -260,6 +262,15 @@ namespace UnityEngine {
         }
         static bool Runs(MonoBehaviour b) { return b && b.gameObject.activeInHierarchy && !doomed.Contains(b) && !doomed.Contains(b.gameObject); }
 
+        /// <summary>All but the kept objects go, the named scene is built, then every object hears OnLevelWasLoaded.</summary>
+        internal static void Load() {
+            foreach (var t in roots.ToList()) if (!t.gameObject.kept) Remove(t.gameObject);
+            Application.loadedLevelName = loading;
+            scenes[loading]();
+            foreach (var c in Live().SelectMany(g => g.components).ToList()) Call(c, "OnLevelWasLoaded", scenes.Keys.ToList().IndexOf(loading));
+            loading = null;
+        }
+
         internal static void Remove(GameObject g) {
             g.transform.Siblings.Remove(g.transform);
             Mark(g);
@@ -270,11 +281,11 @@ namespace UnityEngine {
         }
 
         /// <summary>Calls a message method, public or not; an exception is logged and the frame goes on.</summary>
-        internal static bool Call(Component c, string method) {
+        internal static bool Call(Component c, string method, params object[] args) {
             for (var t = c.GetType(); t != null; t = t.BaseType) {
-                var m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                var m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, args.Select(a => a.GetType()).ToArray(), null);
                 if (m == null) continue;
-                try { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null); }
+                try { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null); }
                 catch (Exception e) { Debug.LogError(e); }
                 return true;
             }

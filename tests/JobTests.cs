@@ -26,19 +26,25 @@ public class JobTests : Play {
         Assert.Null(GameObject.Find("BottomPanel"));
         Assert.Null(GameObject.Find("NotificationPanel"));
         Program.Send("Play", "ButtonPressed");
+        Program.Wait(0.1f);
         Assert.Equal("HomeScene", Application.loadedLevelName);
         Assert.NotNull(GameObject.Find("BottomPanel"));
         Assert.NotNull(GameObject.Find("NotificationPanel"));
         Program.Send("Computer", "ButtonPressed");
+        Program.Wait(0.1f);
         Assert.True(GameStateFsm.IsInGameState());
         Assert.Null(GameObject.Find("BottomPanel"));
         Assert.Null(GameObject.Find("NotificationPanel"));
         Program.Send("Logout", "ButtonPressed");
+        Program.Wait(0.1f);
         Program.Send("Kitchen", "LoadFood");
+        Program.Wait(0.1f);
         Assert.Equal("FoodScene", Application.loadedLevelName);
         Assert.NotNull(GameObject.Find("NotificationPanel"));
         Program.Send("Home", "LoadHome");
+        Program.Wait(0.1f);
         Program.Send("Work", "ButtonPressed");
+        Program.Wait(0.1f);
         Assert.True(GameStateFsm.IsAtWork());
         Assert.NotNull(GameObject.Find("BottomPanel"));
     }
@@ -130,7 +136,9 @@ public class JobTests : Play {
         Skip(TimeSpan.FromHours(18));
         Assert.StartsWith("Landlord: No payment equals no appartment.", Text("DialogText"));
         Program.Send("Kitchen", "LoadFood");
+        Program.Wait(0.1f);
         Program.Send("Home", "LoadHome");
+        Program.Wait(0.1f);
         Assert.Null(GameObject.Find("RoomBelongings"));
         Assert.NotNull(GameObject.Find("HallBelongings"));
     }
