@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class BoxSpawn : MonoBehaviour {
 	private int min_time = 100;
 	private int max_time = 120;
-	private int spawn_countdown;
+	private float spawn_countdown;
 	private GameObject box_spawn;
 	private GameObject box_fab;
 	List<GameObject> boxes;
@@ -42,9 +42,8 @@ public class BoxSpawn : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		// The countdown is in tenths of clock time scaled by speed; the int cast drops fractions,
-		// so a frame with speed*delta*10 below 1 subtracts nothing.
-		spawn_countdown -= (int)(speed *Clock.DeltaTime() * 10);
+		// The countdown is in tenths of clock time scaled by speed.
+		spawn_countdown -= speed *Clock.DeltaTime() * 10;
 
 		// Starting range 100 to 119 means a box roughly every 10 to 12 clock units at speed 1.
 		if (spawn_countdown <= 0) {

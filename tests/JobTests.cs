@@ -180,6 +180,8 @@ public class JobTests : Play {
     public void J14_TheMatchingArrowStampsTheOldestBoxOncePerPressAndAMissCounts() {
         if (Fresh()) return;
         Start("WorkScene");
+        for (int frame = 0; frame < 400 && Boxes().Length == 0; frame++) Engine.Frame(1 / 60f);
+        Assert.NotEmpty(Boxes());
         WaitForBoxes(2);
         Boxes()[0].direction = Boxes()[1].direction = 'U';
         Engine.Hold("down");
