@@ -252,7 +252,7 @@ public class NotificationManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The GUI dictionary entry is left in place; only the text object is destroyed.
+    /// Drops the notification from the list and the GUI dictionary and destroys its text object.
     /// </summary>
     static void RemoveNotification(Notification notification)
     {
@@ -261,6 +261,7 @@ public class NotificationManager : MonoBehaviour
             );
 
         Destroy(Instance.NotificationGUIDict[notification]);
+        Instance.NotificationGUIDict.Remove(notification);
     }
 
     void Update()
