@@ -264,11 +264,13 @@ namespace UnityEngine {
 
         /// <summary>All but the kept objects go, the named scene is built, then every object hears OnLevelWasLoaded.</summary>
         internal static void Load() {
-            foreach (var t in roots.ToList()) if (!t.gameObject.kept) Remove(t.gameObject);
-            Application.loadedLevelName = loading;
-            scenes[loading]();
-            foreach (var c in Live().SelectMany(g => g.components).ToList()) Call(c, "OnLevelWasLoaded", scenes.Keys.ToList().IndexOf(loading));
+            var name = loading;
             loading = null;
+            foreach (var t in roots.ToList()) if (!t.gameObject.kept) Remove(t.gameObject);
+            Application.loadedLevelName = name;
+            scenes[name]();
+            var level = scenes.Keys.ToList().IndexOf(name);
+            foreach (var c in Live().SelectMany(g => g.components).ToList()) Call(c, "OnLevelWasLoaded", level);
         }
 
         internal static void Remove(GameObject g) {
@@ -282,8 +284,9 @@ namespace UnityEngine {
 
         /// <summary>Calls a message method, public or not; an exception is logged and the frame goes on.</summary>
         internal static bool Call(Component c, string method, params object[] args) {
+            var types = Type.GetTypeArray(args);
             for (var t = c.GetType(); t != null; t = t.BaseType) {
-                var m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, args.Select(a => a.GetType()).ToArray(), null);
+                var m = t.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, types, null);
                 if (m == null) continue;
                 try { m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null); }
                 catch (Exception e) { Debug.LogError(e); }
