@@ -57,28 +57,25 @@ public class BoxSpawn : MonoBehaviour {
 			// The target is the oldest unstamped box, so direction input always refers to the box
 			// nearest the left edge that still needs a stamp.
 			GameObject next = boxes.Find (box => { return !box.GetComponent<Box>().stamped; });
-			Box to_move = next != null ? next.GetComponent<Box>() : null;
+			Box to_stamp = next != null ? next.GetComponent<Box>() : null;
 
-			if (to_move) {
-				wait_for_dir = to_move.direction;
+			if (to_stamp) {
+				wait_for_dir = to_stamp.direction;
 			}
 
 			// Only the front box is checked, so at most one box is removed per frame.
 			if (first.transform.position.x < left_side) {
-				GameObject o = boxes[0];
-				Destroy (o);
+				Destroy (first);
 				// The component is read after Destroy is requested, which works because Unity
 				// destroys the object at the end of the frame.
-				bool stamped2 = o.GetComponent<Box>().stamped;
-
-				if (!stamped2) {
+				if (!first.GetComponent<Box>().stamped) {
 					missed();
 				}
 
 				boxes.RemoveAt (0);
 			}
 
-			if (to_move != null) {
+			if (to_stamp != null) {
 
 				// The pressed flag makes one held key or stick push stamp only one box; it clears
 				// only when every direction reads neutral.
@@ -87,7 +84,7 @@ public class BoxSpawn : MonoBehaviour {
 					|| ((Input.GetKey ("left") || Input.GetAxisRaw("Horizontal") < 0) && wait_for_dir == 'L')
 					|| ((Input.GetKey ("right") || Input.GetAxisRaw("Horizontal") > 0) && wait_for_dir == 'R'))) {
 					pressed = true;
-					to_move.SendMessage ("do_stamp");
+					to_stamp.SendMessage ("do_stamp");
 
 					stamped_count++;
 					stamped_text.text = string.Format("Stamped: {0}",  stamped_count);
@@ -123,9 +120,7 @@ public class BoxSpawn : MonoBehaviour {
 		// Integer Random.Range(-1, 1) yields only -1 or 0.
 		pos.y += Random.Range(-1, 1);
 
-		GameObject x = Instantiate(box_fab, pos, Quaternion.identity) as GameObject;
-
-		boxes.Add (x);
+		boxes.Add (Instantiate(box_fab, pos, Quaternion.identity) as GameObject);
 	}
 
 	/// <summary>
