@@ -9,8 +9,8 @@ public class PlayerPlacement : MonoBehaviour {
     /// These flags start false and are set only by messages, so they matter only if a message
     /// arrives before this Start runs.
     /// </summary>
-    private bool hasLeft = false;
-	private bool hasLeft2 = false;
+    private bool hasLeftHome = false;
+	private bool hasLeftWork = false;
 
     // Use this for initialization
     void Start () {
@@ -20,20 +20,20 @@ public class PlayerPlacement : MonoBehaviour {
         WorkSpawn = GameObject.Find("Work Enterance");
 
 		// When both are set, the work entrance wins because it is applied last.
-		if (hasLeft)
+		if (hasLeftHome)
 			Player.transform.position = HouseSpawn.transform.position;
 
-		if (hasLeft2)
+		if (hasLeftWork)
 			Player.transform.position = WorkSpawn.transform.position;
 		
 	}
 
 	public void LeftHome(){
-		hasLeft = true;	
+		hasLeftHome = true;	
 	}
 
 	public void LeftWork(){
-		hasLeft2 = true;
+		hasLeftWork = true;
 	}
 	
 	
