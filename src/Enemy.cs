@@ -27,7 +27,7 @@ public class Enemy : MonoBehaviour {
         timer += Time.deltaTime;
         float dist = Vector3.Distance(transform.position, Player.transform.position);
 
-        Vector2 direction = (Vector2)(Player.transform.position - transform.position).normalized;
+        Vector2 direction = (Player.transform.position - transform.position).normalized;
 
         // Chases only between 4 and 25 units; closer than 4 it stops and attacks instead.
         if (dist < 25 && dist > 4)
