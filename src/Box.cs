@@ -9,7 +9,7 @@ public class Box : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		direction = directions[Random.Range (0, 4)];
+		direction = directions[Random.Range (0, directions.Length)];
 	}
 
 	// Update is called once per frame, moving speed units per clock unit
