@@ -30,10 +30,10 @@ public class GameStateFsm : MeFsm
         SwitchState(Application.loadedLevelName);
     }
 
-    private static void SwitchState(string sceneToLoad)
+    private static void SwitchState(string loadedScene)
     {
         // Unknown scene names leave the current state unchanged.
-        switch (sceneToLoad)
+        switch (loadedScene)
         {
             case "TitleScreenScene":
                 Instance.SwapState<TitleScreenState>();
